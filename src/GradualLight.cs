@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Com.GarteTro {
+    public class gradualLight : MonoBehaviour
+    {
+
+        [SerializeField] Gradient lightColor;
+        [SerializeField] Transform lightRef;
+        [SerializeField] Timer timer;
+
+        void Update()
+        {
+        }
+
+
+
+    }
+}
