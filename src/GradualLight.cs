@@ -10,6 +10,7 @@ namespace Com.GarteTro {
 
         void Update()
         {
+            lightRef.GetComponent<Light>().color = lightColor.Evaluate(timer.TimeRatio);
         }
 
 

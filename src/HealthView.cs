@@ -17,5 +17,10 @@ namespace Com.GarteTro {
             var imageComponent = this.gameObject.GetComponent<Image>();
             imageComponent.fillAmount = ratioLifeBar; 
         }
+
+        private void OnDestroy()
+        {
+            House.OnLifeChange -= House_OnLifeChange;
+        }
     }
 }

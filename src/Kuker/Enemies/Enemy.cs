@@ -15,6 +15,8 @@ using System;
 
 namespace Com.GarteTro.Kuker.Enemies
 {
+    public delegate void OnEnemyDie(int moneyDroped);
+
     [RequireComponent(typeof(BoxCollider), typeof(Rigidbody))]
     public class Enemy : MonoBehaviour
     {
@@ -274,8 +276,8 @@ namespace Com.GarteTro.Kuker.Enemies
         }
     
         /// <summary>
-        /// On an unslowed enemy, intensity 0.3 takes speedMultiplier from 1 to 0.7. Every call
-        /// resets the timer to pSlowTime and adds one more reduceSlow handler.
+        /// On an unslowed enemy, intensity 0.3 takes speedMultiplier from 1 to 0.7 and adds the
+        /// reduceSlow handler. On a slowed enemy the stronger slow stays and the timer restarts.
         /// </summary>
         public void GetSlowed(float pSlowIntensity, float pSlowTime)
         {
@@ -286,6 +288,7 @@ namespace Com.GarteTro.Kuker.Enemies
                     speedMultiplier = 1 - pSlowIntensity;
                 }
                 slowDuration = pSlowTime;
+                return;
             }
             speedMultiplier -= pSlowIntensity;
             slowDuration = pSlowTime;
@@ -293,8 +296,8 @@ namespace Com.GarteTro.Kuker.Enemies
         }
         
         /// <summary>
-        /// Counts the slow timer down each frame while subscribed. When it runs out, it removes one
-        /// copy of itself and resets speedMultiplier to 1.
+        /// Counts the slow timer down each frame while subscribed. When it runs out, it removes
+        /// itself and resets speedMultiplier to 1.
         /// </summary>
         public void reduceSlow()
         {

@@ -59,6 +59,7 @@ namespace Com.GarteTro.Kuker.Manager
             MobSpawner.onAllEnemySpawned += MobSpawner_onAllEnemySpawned;
             
             actualWave += 1;
+            sWaveStart.start();
             
             if (onWaveStart != null)
             {
@@ -101,7 +102,7 @@ namespace Com.GarteTro.Kuker.Manager
 
             doAction -= countTime;
 
-            if (actualWave+1 >= numberOfWaves)
+            if (actualWave >= numberOfWaves)
             {
                 if(onWavesCompleted != null)
                 {

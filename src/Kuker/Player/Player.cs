@@ -5,6 +5,9 @@ using UnityEngine;
 
 namespace Com.GarteTro.Kuker.Player
 {
+    public delegate void SoulEventHandler(int soulsCount);
+    public delegate void ControlsEventHandler();
+
     [RequireComponent(typeof(Animator), typeof(BoxCollider), typeof(Rigidbody))]
     public class Player : MonoBehaviour
     {

@@ -1,0 +1,26 @@
+// Stand-in for FMOD Studio's Unity integration, not FMOD itself: there is no sound device here, so an
+// event instance only prints its event's path when it is started. An instance that was never created
+// starts nothing.
+namespace FMOD.Studio
+{
+    public struct EventInstance
+    {
+        internal string path;
+
+        public void start()
+        {
+            if (path != null) System.Console.WriteLine("FMOD start " + path);
+        }
+    }
+}
+
+namespace FMODUnity
+{
+    public static class RuntimeManager
+    {
+        public static FMOD.Studio.EventInstance CreateInstance(string path)
+        {
+            return new FMOD.Studio.EventInstance { path = path };
+        }
+    }
+}
