@@ -215,7 +215,7 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component).ToList())
                 for (Type type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
                     foreach (FieldInfo field in type.GetFields(Declared))
-                        if (!field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(field.FieldType))
+                        if (!field.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(field.FieldType))
                             field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), map));
             Transform root = ((GameObject)map[source]).transform;
             if (position.HasValue) root.position = position.Value;

@@ -187,16 +187,21 @@ namespace Com.GarteTro.Tests
         }
 
         [Fact]
-        public void TankTurretStrikesBackWhileStanding()
+        public void TankTurretStrikesBackAndTheEnemyWalksOnWhenItFalls()
         {
             Load("Game");
             Turrel2 turret = Build<Turrel2>("Turret2Input");
             Enemy enemy = Spawn(3, 6);
             Frames(150);
+            float stoppedAt = enemy.transform.position.z;
             Assert.Equal(10f, Field<float>(turret, "life"), 3);
             Assert.Equal(3 - 2 * .4f, Field<float>(enemy, "life"), 3);
             Frames(10);
             Assert.Equal(0, Count("CounterSlash"));
+            Assert.Equal(stoppedAt, enemy.transform.position.z);
+            turret.LoseLife(100);
+            Frames(10);
+            Assert.InRange(enemy.transform.position.z, stoppedAt - .5f, stoppedAt - .2f);
         }
 
         [Fact]

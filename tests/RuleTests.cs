@@ -40,21 +40,6 @@ namespace Com.GarteTro.Tests
         }
 
         [Fact]
-        public void EnemyStopsAtATurretAndWalksOnWhenItFalls()
-        {
-            Load("Game");
-            Turrel2 turret = Build<Turrel2>("Turret2Input");
-            Enemy enemy = Spawn(3, 6);
-            Frames(80);
-            float stoppedAt = enemy.transform.position.z;
-            Frames(20);
-            Assert.Equal(stoppedAt, enemy.transform.position.z);
-            turret.LoseLife(100);
-            Frames(10);
-            Assert.InRange(enemy.transform.position.z, stoppedAt - .5f, stoppedAt - .3f);
-        }
-
-        [Fact]
         public void RepeatedSlowsKeepTheStrongestAndEndOnce()
         {
             Load("Game");
