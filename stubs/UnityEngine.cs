@@ -112,7 +112,7 @@ namespace UnityEngine
     /// <summary>A child keeps its local position and rotation when its parent moves or turns.</summary>
     public class Transform : Component
     {
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         Transform _parent;
         internal List<Transform> children = new List<Transform>();
