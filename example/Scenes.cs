@@ -59,7 +59,7 @@ namespace Com.GarteTro.Example
             // The arena
             GameObject player = Make("Player", "Player", size: new Vector3(1, 1, 1));
             GameObject previewPosition = Make("PreviewPosition", position: new Vector3(0, 0, 1.5f), parent: player);
-            Add<Player>(player, "maxSpeed", 20f, "turret1Prefab", turrets[0], "turret2Prefab", turrets[1],
+            Add<Player>(player, "maxSpeed", 8f, "turret1Prefab", turrets[0], "turret2Prefab", turrets[1],
                 "turret3Prefab", turrets[2], "turret1Price", 100, "turret2Price", 150, "turret3Price", 200,
                 "previewPosition", previewPosition.transform, "slashPrefab", slash, "slashCooldown", .5f, "soulsCount", 250);
             foreach (Vector3 spot in new[] { new Vector3(-3, 0, 3), new Vector3(3, 0, 3), new Vector3(0, 0, -4) })

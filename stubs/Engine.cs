@@ -99,11 +99,11 @@ namespace UnityEngine
         static void Load()
         {
             string name = sceneToLoad;
+            sceneToLoad = null;
             foreach (GameObject gameObject in objects.ToList()) Kill(gameObject);
             objects.Clear();
             doomed.Clear();
             touching.Clear();
-            sceneToLoad = null; // a scene that is being unloaded asks for no other
             scene = name;
             scenes[name]();
             foreach (GameObject gameObject in objects.ToList()) Wake(gameObject);

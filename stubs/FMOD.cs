@@ -1,6 +1,6 @@
 // Stand-in for FMOD Studio's Unity integration, not FMOD itself: there is no sound device here, so an
-// event instance only prints its event's path when it is started. An instance that was never created
-// starts nothing.
+// event instance only prints its event's path when it is started. An instance that was never created,
+// or that was released, starts nothing.
 namespace FMOD.Studio
 {
     public struct EventInstance
@@ -10,6 +10,11 @@ namespace FMOD.Studio
         public void start()
         {
             if (path != null) System.Console.WriteLine("FMOD start " + path);
+        }
+
+        public void release()
+        {
+            path = null;
         }
     }
 }

@@ -75,6 +75,9 @@ namespace Com.GarteTro.Tests
             Load("Game");
             Hold("Horizontal", 1, 20);
             Assert.Equal(3.2f, Player.transform.position.x, 3);
+            Engine.axes["Vertical"] = 1;
+            for (int i = 0; i < 10; i++) Engine.Step(.04f);
+            Assert.Equal(3.2f, Player.transform.position.z, 3);
             Hold("Horizontal", 1, 150);
             Assert.InRange(Player.transform.position.x, 14f, 17f);
         }
@@ -156,6 +159,21 @@ namespace Com.GarteTro.Tests
             Frames(1);
             Assert.True(turret == null);
             Assert.Equal(1, Engine.Live.Count(g => g.GetComponent<TurretSpot>() != null && g.transform.position.x == 3));
+
+            // Two slowing turrets: the one out of range leaves the boost of the one in range, which
+            // ends when it falls.
+            Player.soulsCount = 1000;
+            Press("Turret1Input");
+            Press("Turret1Input");
+            Turrel1 near = Find<Turrel1>(t => t.enabled);
+            Hold("Horizontal", 1, 40);
+            Press("Turret3Input");
+            Press("Turret3Input");
+            Hold("Horizontal", -1, 40);
+            Assert.Equal(1.2f, Player.effectSlowValue, 3);
+            near.LoseLife(12);
+            Frames(2);
+            Assert.Equal(1f, Player.effectSlowValue);
         }
 
         [Fact]
@@ -245,7 +263,13 @@ namespace Com.GarteTro.Tests
             Spawn(0, -17.2f);
             Frames(1);
             Assert.True(enemy == null);
-            Assert.Equal(350, Player.soulsCount);
+            Assert.Equal(300, Player.soulsCount);
+
+            // Walking across, the enemy faces its way, and a second of longer frames takes it as far.
+            Enemy across = Spawn(-10, -12);
+            for (int i = 0; i < 25; i++) Engine.Step(.04f);
+            Assert.Equal(-7.96f, across.transform.position.x, 3);
+            Assert.InRange(Vector3.Distance(across.transform.forward, new Vector3(0, 0, -1)), 0f, 1e-3f);
         }
 
         [Fact]

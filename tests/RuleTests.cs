@@ -54,6 +54,13 @@ namespace Com.GarteTro.Tests
             Frames(51);
             Assert.Equal(1f, Field<float>(enemy, "speedMultiplier"));
             Assert.Equal(0, slowHandlers());
+
+            // A slow still ends after the enemy has stopped at the house.
+            Enemy atHouse = Spawn(0, -10.3f);
+            atHouse.GetSlowed(.5f, .4f);
+            Frames(30);
+            Assert.Equal("hitHouse", Field<Action>(atHouse, "doAction").Method.Name);
+            Assert.Equal(1f, Field<float>(atHouse, "speedMultiplier"));
         }
     }
 }

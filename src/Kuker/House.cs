@@ -45,7 +45,10 @@ namespace Com.GarteTro.Kuker
             {
                 onDestroy();
             }
-            SceneManager.LoadScene(endSceneName);
+            if (life <= 0)
+            {
+                SceneManager.LoadScene(endSceneName);
+            }
         }
 
     }

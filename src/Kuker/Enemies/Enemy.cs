@@ -72,8 +72,8 @@ namespace Com.GarteTro.Kuker.Enemies
         protected int moneyDroped;
     
         /// <summary>
-        /// Per-frame step vector, computed once in FoundDirection from speed and the deltaTime of
-        /// that frame. MoveToTarget adds it every frame, scaled by speedMultiplier.
+        /// Velocity vector, computed once in FoundDirection from speed. MoveToTarget adds it every
+        /// frame, scaled by speedMultiplier and the frame's deltaTime.
         /// </summary>
         protected Vector3 direction;
 
@@ -136,7 +136,7 @@ namespace Com.GarteTro.Kuker.Enemies
         protected void MoveToTarget()
         {
             animator.SetBool(isMoving,true);
-            transform.position += direction * speedMultiplier;
+            transform.position += direction * speedMultiplier * Time.deltaTime;
         }
 
         protected void hitTurret()
@@ -148,6 +148,10 @@ namespace Com.GarteTro.Kuker.Enemies
             if (turretTargeted == null)
             {
                 doAction = MoveToTarget;
+                if (speedMultiplier != 1.0f)
+                {
+                    doAction += reduceSlow;
+                }
                 return;
             }
             if (elapsedTime >= attackSpeed)
@@ -177,6 +181,10 @@ namespace Com.GarteTro.Kuker.Enemies
             if (other.CompareTag(turretTag1) || other.CompareTag(turretTag2) || other.CompareTag(turretTag3))
             {
                 doAction = MoveToTarget;
+                if (speedMultiplier != 1.0f)
+                {
+                    doAction += reduceSlow;
+                }
             }
         }
 
@@ -189,6 +197,10 @@ namespace Com.GarteTro.Kuker.Enemies
             {
                 turretTargeted = other.gameObject.GetComponent<Turrel>();
                 doAction = hitTurret;
+                if (speedMultiplier != 1.0f)
+                {
+                    doAction += reduceSlow;
+                }
                 elapsedTime = 0.0f;
             }
             else if (other.CompareTag(slowingBulletTag))
@@ -211,6 +223,10 @@ namespace Com.GarteTro.Kuker.Enemies
             else if (other.CompareTag(houseTag))
             {
                 doAction = hitHouse;
+                if (speedMultiplier != 1.0f)
+                {
+                    doAction += reduceSlow;
+                }
                 elapsedTime = 0.0f;
             }
             else if (other.CompareTag(snipBulletTag))
@@ -229,7 +245,8 @@ namespace Com.GarteTro.Kuker.Enemies
             else if (other.CompareTag(borderTag))
             {
                 // Reaching the border destroys the enemy, which still runs OnDestroy and raises
-                // onEnemyDie with its reward.
+                // onEnemyDie, with no reward.
+                moneyDroped = 0;
                 Destroy(gameObject);
             }
         }
@@ -251,12 +268,11 @@ namespace Com.GarteTro.Kuker.Enemies
             {
                 targetEnemy = WaveManager.Instance.enemiesTarget;
             }
-            // Example: a target 10 units to the right, speed 2 and deltaTime 0.02 give a direction
-            // of (0.04, 0, 0).
-            direction =  (targetEnemy.position - transform.position).normalized * speed * Time.deltaTime;
-            // In that example x is 0.04, so isBack is set and the rotation stays unchanged. Only a
-            // step with |x| of at least 1 turns the enemy: 180 degrees for positive x, 0 for
-            // negative x.
+            // Example: a target 10 units to the right and speed 2 give a direction of (2, 0, 0).
+            direction =  (targetEnemy.position - transform.position).normalized * speed;
+            // In that example x is 2, so the enemy turns 180 degrees; negative x turns it to 0. While
+            // |x| is below 1 the enemy walks mostly along z: isBack is set and the rotation stays
+            // unchanged.
             if (direction.x < 1 && direction.x > -1)
             {
                 animator.SetBool(isBack, true);
@@ -312,7 +328,7 @@ namespace Com.GarteTro.Kuker.Enemies
         protected void OnDestroy()
         {
             // Clearing the delegate stops all per-frame handlers. The reward event fires on every
-            // destruction, whatever caused it.
+            // destruction, with no reward for an enemy that reached the border.
             doAction = null;
             list.Remove(this);
             if (onEnemyDie != null)

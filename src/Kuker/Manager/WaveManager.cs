@@ -150,5 +150,12 @@ namespace Com.GarteTro.Kuker.Manager
                 doAction();
             }
         }
+
+        private void OnDestroy()
+        {
+            MobSpawner.onAllEnemySpawned -= MobSpawner_onAllEnemySpawned;
+            Enemy.onEnemyDie -= Enemy_onEnemyDie;
+            sWaveStart.release();
+        }
     }
 }

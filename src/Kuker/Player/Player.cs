@@ -231,7 +231,7 @@ namespace Com.GarteTro.Kuker.Player
             if (velocity.magnitude >= 0.1)
         lastVelocityNormalized = velocity.normalized;
 
-            transform.position += velocity * (deltaTime * maxSpeed);
+            transform.position += velocity;
 
             checkInputs();
 
@@ -498,6 +498,10 @@ namespace Com.GarteTro.Kuker.Player
             TurretSpot.onTriggerEnterWithPlayer -= getTurretSpawnPoint;
             TurretSpot.onTriggerExitWithPlayer -= removeTurretSpawnPoint;
             Enemy.onEnemyDie -= addToSoulsCount;
+
+            sTowerSelect.release();
+            sTowerDeny.release();
+            sTowerUnselect.release();
         }
 
         private void OnTriggerEnter(Collider other)

@@ -43,7 +43,7 @@ namespace Com.GarteTro.Kuker.Spawner
         void Instance_newSecondPast(int secondsPast)
         {
             //Check identique
-            if (actualWaveSetup.timeToSpawn[actualWaveSetup.index] <= secondsPast)
+            while (actualWaveSetup.index < actualWaveSetup.timeToSpawn.Count && actualWaveSetup.timeToSpawn[actualWaveSetup.index] <= secondsPast)
             {
                 Enemy enemy = Instantiate(actualWaveSetup.enemyToSpawn[actualWaveSetup.index++]);
                 enemy.transform.position = transform.position;

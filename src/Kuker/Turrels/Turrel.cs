@@ -15,6 +15,8 @@ namespace Com.GarteTro.Kuker.Turrels
 
         public GameObject turretSpotRef;
 
+        protected bool boostingPlayer;
+
         #region Sound
 
         protected FMOD.Studio.EventInstance sTowerDamaged;
@@ -37,10 +39,12 @@ namespace Com.GarteTro.Kuker.Turrels
             if (Vector3.Distance(Player.Player.Instance.transform.position, transform.position) < rangeEffect)
             {
                 addBoostToPlayer();
+                boostingPlayer = true;
             }
-            else
+            else if (boostingPlayer)
             {
                 removeBoostToPlayer();
+                boostingPlayer = false;
             }
         }
 
@@ -54,6 +58,12 @@ namespace Com.GarteTro.Kuker.Turrels
         {
             if (turretSpotRef != null)
                 turretSpotRef.gameObject.SetActive(true);
+
+            if (boostingPlayer && Player.Player.Instance != null)
+                removeBoostToPlayer();
+
+            sTowerDamaged.release();
+            sTowerSpawn.release();
         }
     }
 }
