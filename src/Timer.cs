@@ -8,7 +8,7 @@ public class Timer : MonoBehaviour
     {
         [SerializeField] protected Text timeText;
         private TimeSpan timeSpan;
-        private float timeRatio = new float();
+        private float timeRatio;
 
         [SerializeField] protected float timeScale = 5000;
         protected float time = 72000; // in seconds 
@@ -21,7 +21,6 @@ public class Timer : MonoBehaviour
         {
             if (time >= timeLimit)
             {
-                TimeSpan limit = TimeSpan.FromSeconds(timeLimit);
                 return;
             }
 

@@ -21,7 +21,7 @@ public class LineSpawner : MonoBehaviour
             Vector3 spawnPos = new Vector3(Mathf.Cos(impWIdth * i + shiftAngle) * radius, 0, Mathf.Sin(impWIdth * i + shiftAngle) * radius);
             Vector3 targetPos = spawnPoint.position - spawnPos;
 
-            GameObject goLine = Instantiate(linePrefab, spawnPos, Quaternion.LookRotation(targetPos));
+            Instantiate(linePrefab, spawnPos, Quaternion.LookRotation(targetPos));
         }
     }
 

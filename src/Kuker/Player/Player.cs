@@ -413,7 +413,7 @@ namespace Com.GarteTro.Kuker.Player
                     slashTimer = slashCooldown;
 
                     Vector3 spawnPosition = transform.position + lastVelocityNormalized * 2;
-                    GameObject slashGO = Instantiate(slashPrefab, spawnPosition, Quaternion.identity);
+                    Instantiate(slashPrefab, spawnPosition, Quaternion.identity);
                 }
             }
         }
