@@ -211,13 +211,13 @@ namespace Com.GarteTro.Kuker.Enemies
             }
             else if (other.CompareTag(playerHitTag))
             {
-                Slasher lAttackIntensity = other.GetComponent<Slasher>();
-                LoseLife(lAttackIntensity.damage);
+                Slasher lSlasher = other.GetComponent<Slasher>();
+                LoseLife(lSlasher.damage);
                 // The slasher slows only when its reduction is positive, while slowing bullets
                 // always call GetSlowed.
-                if (lAttackIntensity.slowReduction > 0f)
+                if (lSlasher.slowReduction > 0f)
                 {
-                    GetSlowed(lAttackIntensity.slowReduction,lAttackIntensity.slowTime);
+                    GetSlowed(lSlasher.slowReduction,lSlasher.slowTime);
                 }
             }
             else if (other.CompareTag(houseTag))

@@ -13,12 +13,12 @@ public class LineSpawner : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        float impWIdth = -angle*Mathf.PI/180f / numberOfLines;
-        float shiftAngle = impWIdth / 2;
+        float angleWidth = -angle*Mathf.PI/180f / numberOfLines;
+        float shiftAngle = angleWidth / 2;
 
         for (int i = 0; i < numberOfLines; i++)
         {
-            Vector3 spawnPos = new Vector3(Mathf.Cos(impWIdth * i + shiftAngle) * radius, 0, Mathf.Sin(impWIdth * i + shiftAngle) * radius);
+            Vector3 spawnPos = new Vector3(Mathf.Cos(angleWidth * i + shiftAngle) * radius, 0, Mathf.Sin(angleWidth * i + shiftAngle) * radius);
             Vector3 targetPos = spawnPoint.position - spawnPos;
 
             Instantiate(linePrefab, spawnPos, Quaternion.LookRotation(targetPos));

@@ -42,11 +42,11 @@ namespace Com.GarteTro.Kuker.Turrels
 		        counterAtk(lifeLosed);
         }
 
-        private void counterAtk(float dommage)
+        private void counterAtk(float damage)
         {
             Vector3 spawnPosition = transform.position + turretSpotRef.transform.forward;
             GameObject counterAttack = Instantiate(counterSlashPrefab, spawnPosition, turretSpotRef.transform.rotation);
-            counterAttack.GetComponent<CounterSlash>().damage = dommage * coefCounterAtk;
+            counterAttack.GetComponent<CounterSlash>().damage = damage * coefCounterAtk;
         }
     }
 }
