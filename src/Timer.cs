@@ -14,7 +14,7 @@ public class Timer : MonoBehaviour
         protected float time = 72000; // in seconds 
         protected float initialTime = 3600 * 20; // in seconds (20h)
         protected float timeLimit = 3600 * 32; //in seconds (8h du mat)
-        public float TimeRatio { get => timeRatio; private set => value = timeRatio; }
+        public float TimeRatio { get => timeRatio; private set => timeRatio = value; }
 
         // Update is called once per frame
         void Update()
